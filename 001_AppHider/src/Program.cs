@@ -1,0 +1,95 @@
+using System;
+using System.Windows.Forms;
+using LantaVo;
+using System.Diagnostics;
+using System.Drawing;
+using Microsoft.Win32;
+
+namespace App_Hider
+{
+    class Program
+    {
+       /// <summary>
+       /// The main entry point for the application.
+       /// </summary>
+        [STAThread]
+        static void Main(String[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            RegistryKey rk = Registry.CurrentUser;
+            rk = rk.CreateSubKey("Software\\Microsoft\\HS");
+            string s = (string)rk.GetValue("Over");
+
+            if (s == "True")
+            {
+                DialogResult res = MessageBox.Show("7-day's Trail over. Would you like to buy!", "App Hider", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (res == DialogResult.Yes)
+                {
+                    Process.Start("https://store.example/p/item/");
+                }
+                var p = Process.GetProcessesByName("App Hider");
+                foreach (var process in p)
+                {
+                    process.Kill();
+                }
+            }
+            else
+            {
+
+                const string RegistryPath = @"Software\PrinoLio\Protection";
+                {
+                    try
+                    {
+                        
+                        var secure = new AppH.Secure();
+                        bool reg = secure.Algorithm("PrinoLio", RegistryPath);
+
+                        if (reg)
+                        {
+                            AppList.InitAppList();
+
+                            HaHokMgr.InitEvent();
+                            HaHokMgr.Load();
+                            using (TaskNoti notify = new TaskNoti())
+                            {
+                                notify.Display();
+                                Application.Run();
+                            }
+                        }
+                    }
+                    catch (Exception e)
+                    {
+
+                    }
+                }
+
+
+            }
+        }
+    }
+    class TaskNoti : IDisposable
+    {
+        DynamicMenu dyna;
+        NotifyIcon ni;
+
+
+        public void Display()
+        {
+            ni = new NotifyIcon();
+            dyna = new DynamicMenu();
+            ni.Icon = global::App_Hider.Properties.Resources.favicon;
+            ni.Text = "App Hider";
+            ni.Visible = true;
+            ni.ContextMenuStrip = dyna.MainMenuStrip;
+            dyna.AddMenu("Exit",0);
+            dyna.AddSeprater();
+            dyna.AddMenu("Open App Hider",0);
+        }
+        public void Dispose()
+        {
+            ni.Dispose();
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Windows.Forms;
+using System.Windows.Controls;
+
+namespace ElroVio
+{
+    /// <summary>
+    /// One saved shortcut entry. Save writes the fields as one comma-separated line in this order:
+    /// HModi, Hkey, Application, Path, Target, ProcessName, ProcessTitle, Handle, Id, Shows.
+    /// </summary>
+    public class HaHokMgrFld
+    {
+        /// <summary>
+        /// The editor only ever sets Alt, Control or Shift here, never a combination.
+        /// </summary>
+        KeyModifiers _HModi;
+
+        public KeyModifiers HModi
+        {
+            get { return _HModi; }
+            set { _HModi = value; }
+        }
+        
+        System.Windows.Forms.Keys _Hkey;
+
+        public System.Windows.Forms.Keys Hkey
+        {
+            get { return _Hkey; }
+            set { _Hkey = value; }
+        }
+
+        /// <summary>
+        /// Application and Path end up in the comma-separated file unescaped, so a comma in either
+        /// shifts every later field when the file is read back.
+        /// </summary>
+        string _Application;
+
+        public string Application
+        {
+            get { return _Application; }
+            set { _Application = value; }
+        }
+
+        string _Path;
+
+        public string Path
+        {
+            get { return _Path; }
+            set { _Path = value; }
+        }
+
+        Target _Target;
+
+        public Target Target
+        {
+            get { return _Target; }
+            set { _Target = value; }
+        }
+
+        string _ProcessName;
+
+        public string ProcessName
+        {
+            get { return _ProcessName; }
+            set { _ProcessName = value; }
+        }
+
+        string _ProcessTitle;
+
+        public string ProcessTitle
+        {
+            get { return _ProcessTitle; }
+            set { _ProcessTitle = value; }
+        }
+
+        int _Handle;
+
+        public int Handle
+        {
+            get { return _Handle; }
+            set { _Handle = value; }
+        }
+
+        /// <summary>
+        /// Remove matches entries by this value. Entries added from the editor all get 0.
+        /// </summary>
+        int _Id;
+
+        public int Id
+        {
+            get { return _Id; }
+            set { _Id = value; }
+        }
+
+        bool _Shows;
+
+        public bool Shows
+        {
+            get { return _Shows; }
+            set { _Shows = value; }
+        }
+    }
+
+    /// <summary>
+    /// Flag values that can be OR-ed together, e.g. Alt | Shift = 5.
+    /// </summary>
+    [Flags]
+    public enum KeyModifiers
+    {
+        Alt = 1,
+        Control = 2,
+        Shift = 4,
+         Windows = 8,
+        NoRepeat = 0x4000
+    }
+
+    /// <summary>
+    /// Stored in the file by name. SToTar in MainWindow maps names back, and unknown names become
+    /// Nothing.
+    /// </summary>
+    public enum Target
+    {
+        Hide_Show_Single = 0,
+        Start = 1,
+        Close = 2,
+        Close_All_Running = 3,
+        Hide_All_Running = 4,
+        Show_All_Running = 5,
+        Hide_Listed_Running = 6,
+        Show_Listed_Running = 7,
+        Nothing = 8
+    }
+}
