@@ -49,6 +49,7 @@ namespace App_Hider
                         if (reg)
                         {
                             AppList.InitAppList();
+                            AppList.InitTimer();
 
                             HaHokMgr.InitEvent();
                             HaHokMgr.Load();

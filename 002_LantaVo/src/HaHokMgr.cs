@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.IO;
+using ElroVio;
 
 namespace LantaVo
 {
@@ -266,14 +267,14 @@ namespace LantaVo
             {
                 if (modifier.Equals("Control"))
                 {
-                    HotKeyManager.RegisterHotKey(SToKeysCtr(key), SToKeysModi(modifier));
+                    id = HotKeyManager.RegisterHotKey(SToKeysCtr(key), SToKeysModi(modifier));
                     hotkeys.Add(new HaHokMgrFld() { HModi = SToKeysModi(modifier), Hkey = SToKeysCtr(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
                     // A letter is taken out of the free list only after it registers successfully.
                     ControlKeys.Remove(key);
                 }
                 else
                 {
-                    HotKeyManager.RegisterHotKey(SToKeysAlt(key), SToKeysModi(modifier));
+                    id = HotKeyManager.RegisterHotKey(SToKeysAlt(key), SToKeysModi(modifier));
                     hotkeys.Add(new HaHokMgrFld() { HModi = SToKeysModi(modifier), Hkey = SToKeysAlt(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
                     OtherKeys.Remove(key);
                 }
