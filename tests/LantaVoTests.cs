@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ElroVio;
@@ -34,16 +32,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TakenCombinationLeavesNoEntryAndKeepsItsLetterFree()
+        public void TakenCombinationKeepsItsEntryInTheFile()
         {
             int other = HotKeyManager.RegisterHotKey(Keys.Q, KeyModifiers.Alt);
             try
             {
                 HaHokMgr.Add("Q", "Alt", "x", "/bin/true", Target.Start, "", "", 0, 0, true);
-                Assert.Empty(HaHokMgr.hotkeys);
-                List<string> free = (List<string>)typeof(HaHokMgr).GetField("OtherKeys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                Assert.Contains("Q", free);
-                Assert.Equal("", ws.Read("apps.txt").Trim());
+                Assert.Equal(0, HaHokMgr.hotkeys[0].Id);
+                Assert.Equal("Alt,Q,x,/bin/true,Start,,,0,0,True\n", ws.Read("apps.txt"));
             }
             finally
             {
@@ -52,11 +48,14 @@ namespace Tests
         }
 
         [Fact]
-        public void MalformedLineStopsTheLoad()
+        public void LoadSkipsAMalformedLineAndReadsQuotedCommas()
         {
-            ws.Write("apps.txt", "Alt,A,a,/bin/a,Start,,,0,0,True\nAlt,B,b,/bin/b,Start,,,handle,0,True\nAlt,C,c,/bin/c,Start,,,0,0,True\n");
+            ws.Write("apps.txt", "Alt,A,a,/bin/a,Start,,,0,0,True\nAlt,B,b,/bin/b,Start,,,handle,0,True\nAlt,C,\"c,d\",\"/bin/c,d\",Start,,,0,0,True\n");
             HaHokMgr.Load();
-            Assert.Equal(new[] { Keys.A }, HaHokMgr.hotkeys.ConvertAll(a => a.Hkey).ToArray());
+            Assert.Equal(new[] { Keys.A, Keys.C }, HaHokMgr.hotkeys.ConvertAll(a => a.Hkey).ToArray());
+            Assert.Equal("/bin/c,d", HaHokMgr.hotkeys[1].Path);
+            // Add saved the list again with the comma fields quoted, and without the malformed line.
+            Assert.Matches("^Alt,A,a,/bin/a,Start,,,0,\\d+,True\nAlt,C,\"c,d\",\"/bin/c,d\",Start,,,0,\\d+,True\n$", ws.Read("apps.txt"));
         }
 
         [Fact]
@@ -106,6 +105,19 @@ namespace Tests
                     AppList.maint.Enabled = false;
                     Thread.Sleep(1500);
                 }
+            }
+        }
+
+        [Fact]
+        public void HidingAgainDoesNotRepeatSavedPrograms()
+        {
+            using (Workspace ws = new Workspace())
+            {
+                ws.Write("rapps.txt", Process.GetCurrentProcess().ProcessName + "@0\n");
+                AppList.InitAppList();
+                AppList.HideAllRunningApp();
+                AppList.HideAllRunningApp();
+                Assert.Single(AppList.Apps);
             }
         }
     }

@@ -62,7 +62,7 @@ namespace App_Hider
                     }
                     catch (Exception e)
                     {
-
+                        MessageBox.Show(e.Message, "App Hider");
                     }
                 }
 

@@ -23,9 +23,10 @@ namespace LantaVo
 
         /// <summary>
         /// The Elapsed event runs on a thread-pool thread, not the UI thread, so the list is
-        /// changed off the UI thread.
+        /// changed off the UI thread; sync keeps it from changing while hiding or showing.
         /// </summary>
         public static System.Timers.Timer maint = new System.Timers.Timer();
+        private static readonly object sync = new object();
         public static System.Collections.ObjectModel.ObservableCollection<Applications<apps>> Apps = new System.Collections.ObjectModel.ObservableCollection<Applications<apps>>();
 
         public static void InitAppList()
@@ -52,15 +53,17 @@ namespace LantaVo
             {
                 // A hidden RichTextBox is used only as a text buffer for writing the file; any
                 // failure is swallowed and leaves the old file in place.
-                System.Windows.Forms.RichTextBox richTextBox1 = new System.Windows.Forms.RichTextBox();          
-                foreach (Applications<apps> apps in Apps)
+                using (System.Windows.Forms.RichTextBox richTextBox1 = new System.Windows.Forms.RichTextBox())
                 {
-                    richTextBox1.AppendText(apps.apps.Name + "@" + apps.apps.Handle);   
-                    richTextBox1.AppendText(Environment.NewLine);
+                    foreach (Applications<apps> apps in Apps)
+                    {
+                        richTextBox1.AppendText(apps.apps.Name + "@" + apps.apps.Handle);   
+                        richTextBox1.AppendText(Environment.NewLine);
+                    }
+                    // Written to the current working directory, so the file location depends on where
+                    // the program is started.
+                    richTextBox1.SaveFile("rapps.txt", RichTextBoxStreamType.PlainText);
                 }
-                // Written to the current working directory, so the file location depends on where
-                // the program is started.
-                richTextBox1.SaveFile("rapps.txt", RichTextBoxStreamType.PlainText);
             }
             catch (Exception)
             {
@@ -72,25 +75,28 @@ namespace LantaVo
         {
             try
             {
-                RichTextBox richTextBox1 = new RichTextBox();               
-                richTextBox1.LoadFile("rapps.txt", System.Windows.Forms.RichTextBoxStreamType.PlainText);
-                // Lines without "@", or with an empty name or handle, are skipped; a handle that
-                // is not an integer throws and ends the whole load.
-                if (richTextBox1.Lines.Length > 0)
+                using (RichTextBox richTextBox1 = new RichTextBox())
                 {
-                    string[] texttt;
-                    foreach (string apps in richTextBox1.Lines)
+                    richTextBox1.LoadFile("rapps.txt", System.Windows.Forms.RichTextBoxStreamType.PlainText);
+                    // Lines without "@", with an empty name or handle, or with a program already in
+                    // the list are skipped; a handle that is not an integer throws and ends the whole
+                    // load.
+                    if (richTextBox1.Lines.Length > 0)
                     {
-                        // Splitting on '@' means a name containing '@' loses everything after it,
-                        // e.g. "a@b@42" reads name "a", handle "b" and fails.
-                        texttt = apps.Split('@').ToArray();
-                        if (texttt.Length > 1)
+                        string[] texttt;
+                        foreach (string apps in richTextBox1.Lines)
                         {
-                            if (texttt[0] != ""&&texttt[1] != "")
+                            // Splitting on '@' means a name containing '@' loses everything after it,
+                            // e.g. "a@b@42" reads name "a", handle "b" and fails.
+                            texttt = apps.Split('@').ToArray();
+                            if (texttt.Length > 1)
                             {
-                                // Loaded handles are values from an earlier session, so they may
-                                // no longer refer to the same window.
-                                Apps.Add(new Applications<apps>(new apps { Name = texttt[0], Handle = Convert.ToInt32(texttt[1]) }, false));
+                                if (texttt[0] != ""&&texttt[1] != "" && !Apps.Any(a => a.apps.Name.Equals(texttt[0])))
+                                {
+                                    // Loaded handles are values from an earlier session, so they may
+                                    // no longer refer to the same window.
+                                    Apps.Add(new Applications<apps>(new apps { Name = texttt[0], Handle = Convert.ToInt32(texttt[1]) }, false));
+                                }
                             }
                         }
                     }
@@ -106,9 +112,12 @@ namespace LantaVo
         {
             // Order per tick: add newly seen programs, drop closed ones, then save, so the file
             // mirrors the list after both steps.
-            AddNewIfAvailable();
-            RemoveClosedFromList();
-            Save();
+            lock (sync)
+            {
+                AddNewIfAvailable();
+                RemoveClosedFromList();
+                Save();
+            }
         }
 
         private static void AddNewIfAvailable()
@@ -151,8 +160,8 @@ namespace LantaVo
             try
             {
                 processRunning = Process.GetProcesses(".");
-                // Removing at i shifts later items down, so the item that moves into slot i is
-                // skipped until the next tick.
+                // Removing at i shifts later items down, so i steps back to check the item that
+                // moves into slot i.
                 for (int i = 0; i < Apps.Count; i++)
                 {
                     // i is always below Count inside the loop, so this test never excludes
@@ -163,6 +172,7 @@ namespace LantaVo
                         if (processRunning.Any(a => a.ProcessName.Equals(AppList.Apps[i].apps.Name)) == false)
                         {
                             Apps.RemoveAt(i);
+                            i--;
                         }
                     }
                 }
@@ -176,60 +186,66 @@ namespace LantaVo
         static Process[] processRunning;
         public static void HideAllRunningApp()
         {
-            // Rereads the saved file before refreshing, so entries from rapps.txt are added to the
-            // list again before hiding.
-            Load();
-            AddNewIfAvailable();
-            RemoveClosedFromList();
-            try
+            lock (sync)
             {
-                foreach (Applications<apps> a in Apps)
+                // Rereads the saved file before refreshing, so programs from rapps.txt that the list
+                // lacks are added before hiding.
+                Load();
+                AddNewIfAvailable();
+                RemoveClosedFromList();
+                try
                 {
-                    try
+                    foreach (Applications<apps> a in Apps)
                     {
-                        // Skips EXPLORER and "APP HIDER" by upper-cased name so those windows stay
-                        // visible.
-                        if (!a.apps.Name.ToUpper().Equals("EXPLORER") && !a.apps.Name.ToUpper().Equals("APP HIDER"))
-                        {                          
-                            // Uses the handle stored when the entry was added, not the process's
-                            // current main window.
-                            ShowWindow(a.apps.Handle, SW_HIDE);
+                        try
+                        {
+                            // Skips EXPLORER and "APP HIDER" by upper-cased name so those windows stay
+                            // visible.
+                            if (!a.apps.Name.ToUpper().Equals("EXPLORER") && !a.apps.Name.ToUpper().Equals("APP HIDER"))
+                            {                          
+                                // Uses the handle stored when the entry was added, not the process's
+                                // current main window.
+                                ShowWindow(a.apps.Handle, SW_HIDE);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                       
                         }
                     }
-                    catch (Exception)
-                    {
-                       
-                    }
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
                
+                }
             }
         }
 
         public static void ShowAllRunningApp()
         {
-            try
+            lock (sync)
             {
-                // Shows every listed window without refreshing the list first, so it acts on the
-                // handles recorded when hiding.
-                foreach (Applications<apps> a in Apps)
+                try
                 {
-                    try
-                    {                       
-                        ShowWindow(a.apps.Handle, SW_SHOW);
-                    }
-                    catch (Exception)
+                    // Shows every listed window without refreshing the list first, so it acts on the
+                    // handles recorded when hiding.
+                    foreach (Applications<apps> a in Apps)
                     {
+                        try
+                        {                       
+                            ShowWindow(a.apps.Handle, SW_SHOW);
+                        }
+                        catch (Exception)
+                        {
                        
+                        }
                     }
-                }
 
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(ex.Message);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.Message);
+                }
             }
         }
     }

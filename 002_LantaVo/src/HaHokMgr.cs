@@ -258,8 +258,8 @@ namespace LantaVo
         }
 
         /// <summary>
-        /// Registration and adding to the list happen in one try, so a failed registration leaves
-        /// no entry; the file is saved either way.
+        /// A combination that user32 refuses gets id 0 and keeps its entry, so the file still holds
+        /// it; the file is saved either way.
         /// </summary>
         public static void Add(string key, string modifier, string name, string apppath, Target target, string processname, string processtitel, int handle, int id, bool shows)
         {
@@ -380,15 +380,17 @@ namespace LantaVo
         {
             try
             {
-                System.Windows.Forms.RichTextBox richTextBox1 = new System.Windows.Forms.RichTextBox();
-                foreach (HaHokMgrFld hafld in hotkeys)
+                using (System.Windows.Forms.RichTextBox richTextBox1 = new System.Windows.Forms.RichTextBox())
                 {
-                    // Fields are joined with commas, so a comma in a name, path or title shifts
-                    // the columns on reload.
-                    richTextBox1.AppendText(hafld.HModi + "," + hafld.Hkey + "," + hafld.Application + "," + hafld.Path + "," + hafld.Target.ToString() + "," + hafld.ProcessName + "," + hafld.ProcessTitle + "," + hafld.Handle + "," + hafld.Id + "," + hafld.Shows.ToString());
-                    richTextBox1.AppendText(Environment.NewLine);
+                    foreach (HaHokMgrFld hafld in hotkeys)
+                    {
+                        // Fields are joined with commas; a name, path or title that holds a comma
+                        // is quoted, so it reloads as one field.
+                        richTextBox1.AppendText(hafld.HModi + "," + hafld.Hkey + "," + AppsLine.Quote(hafld.Application) + "," + AppsLine.Quote(hafld.Path) + "," + hafld.Target.ToString() + "," + AppsLine.Quote(hafld.ProcessName) + "," + AppsLine.Quote(hafld.ProcessTitle) + "," + hafld.Handle + "," + hafld.Id + "," + hafld.Shows.ToString());
+                        richTextBox1.AppendText(Environment.NewLine);
+                    }
+                    richTextBox1.SaveFile("apps.txt", RichTextBoxStreamType.PlainText);
                 }
-                richTextBox1.SaveFile("apps.txt", RichTextBoxStreamType.PlainText);
             }
             catch (Exception)
             {
@@ -402,25 +404,33 @@ namespace LantaVo
                 // Clears the list first because Add appends, and Add saves after each line, so the
                 // file is rewritten while it is being read.
                 hotkeys.Clear();              
-                RichTextBox richTextBox1 = new RichTextBox();               
-                richTextBox1.LoadFile("apps.txt", RichTextBoxStreamType.PlainText);
-                string[] textt;
-                // The trailing empty line has fewer than ten fields, so it throws and ends the
-                // loop; any bad line also stops all later lines.
-                foreach (string apps in richTextBox1.Lines)
+                using (RichTextBox richTextBox1 = new RichTextBox())
                 {
-                    textt = apps.Split(',');
-                    //              key, modifier, name, apppath, target,     processname,  processtitel,         handle,                 id,                 shows      
-                    Add(textt[1], textt[0], textt[2], textt[3], SToTar(textt[4]), textt[5], textt[6], Convert.ToInt32(textt[7]), Convert.ToInt32(textt[8]), Convert.ToBoolean(textt[9]));
-                    // Repeats the free-list removal that Add already did; removing a missing item
-                    // has no effect.
-                    if (textt[0] == "Control")
+                    richTextBox1.LoadFile("apps.txt", RichTextBoxStreamType.PlainText);
+                    string[] textt;
+                    // A line with fewer than ten fields or a bad number throws and is skipped, as
+                    // the trailing empty line is; the lines after it still load.
+                    foreach (string apps in richTextBox1.Lines)
                     {
-                        ControlKeys.Remove(textt[1]);
-                    }
-                    else
-                    {
-                        OtherKeys.Remove(textt[1]);
+                        try
+                        {
+                            textt = AppsLine.Split(apps);
+                            //              key, modifier, name, apppath, target,     processname,  processtitel,         handle,                 id,                 shows      
+                            Add(textt[1], textt[0], textt[2], textt[3], SToTar(textt[4]), textt[5], textt[6], Convert.ToInt32(textt[7]), Convert.ToInt32(textt[8]), Convert.ToBoolean(textt[9]));
+                            // Repeats the free-list removal that Add already did; removing a missing item
+                            // has no effect.
+                            if (textt[0] == "Control")
+                            {
+                                ControlKeys.Remove(textt[1]);
+                            }
+                            else
+                            {
+                                OtherKeys.Remove(textt[1]);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
             }
@@ -500,7 +510,7 @@ namespace LantaVo
         }
 
         /// <summary>
-        /// Kills every process that has a titled main window, with no exclusion list.
+        /// Kills every process that has a titled main window, except this one.
         /// </summary>
         public static void Close_All_Running()
         {
@@ -508,7 +518,7 @@ namespace LantaVo
             {
                 foreach (Process a in processlist)
                 {
-                    if (a.MainWindowTitle.Length > 0 && a.MainWindowHandle.ToInt32() > 0)
+                    if (a.MainWindowTitle.Length > 0 && a.MainWindowHandle.ToInt32() > 0 && a.Id != Process.GetCurrentProcess().Id)
                     {
                         try
                         {
@@ -539,30 +549,37 @@ namespace LantaVo
         public static void Hide_Listed_Running()
         {
             tempString = "";
+            List<HaHokMgrFld> hidden = new List<HaHokMgrFld>();
             try
             {
                 foreach (Process p in processlist)
                 {
                     if (p.MainWindowTitle.Length > 0 && p.MainWindowHandle.ToInt32() > 0)
                     {
-                        // Unlike the other loops, a MainModule failure here is caught by the outer
-                        // try and stops the whole pass.
-                        tempString = p.MainModule.FileName;
-                        if (hotkeys.Any(a => a.Path.Equals(tempString)))
+                        try
                         {
-                            // Only the first shortcut with this path is updated, even if several
-                            // share it.
-                            var ee = hotkeys.Where(b => b.Path.Equals(tempString)).ToList()[0];
-                            int index = hotkeys.IndexOf(ee);
-                            ee.Handle = p.MainWindowHandle.ToInt32();
-                            ee.Id = p.Id;
-                            ee.Shows = false;
-                            // Inserting the same object and removing the next slot leaves the list
-                            // unchanged; the state lives on the object itself.
-                            hotkeys.Insert(index, ee);
-                            hotkeys.RemoveAt(index + 1);
-                            ShowWindow(ee.Handle, SW_HIDE);
-                            Console.WriteLine("Hide");
+                            // A MainModule failure skips only this process, as in the other loops.
+                            tempString = p.MainModule.FileName;
+                            if (hotkeys.Any(a => a.Path.Equals(tempString) && !hidden.Contains(a)))
+                            {
+                                // Each shortcut with this path keeps one window's handle, so every
+                                // window hidden here can be shown again.
+                                var ee = hotkeys.Where(b => b.Path.Equals(tempString) && !hidden.Contains(b)).ToList()[0];
+                                hidden.Add(ee);
+                                int index = hotkeys.IndexOf(ee);
+                                ee.Handle = p.MainWindowHandle.ToInt32();
+                                ee.Id = p.Id;
+                                ee.Shows = false;
+                                // Inserting the same object and removing the next slot leaves the list
+                                // unchanged; the state lives on the object itself.
+                                hotkeys.Insert(index, ee);
+                                hotkeys.RemoveAt(index + 1);
+                                ShowWindow(ee.Handle, SW_HIDE);
+                                Console.WriteLine("Hide");
+                            }
+                        }
+                        catch (Exception)
+                        {
                         }
                     }
                 }
@@ -623,8 +640,8 @@ namespace LantaVo
                                 try
                                 {
                                     tempString = p.MainModule.FileName;
-                                    // Every matching window is hidden, but each overwrites Handle,
-                                    // so only the last one can be shown again by this toggle.
+                                    // Only the first matching window is hidden, since Handle keeps one
+                                    // window for the toggle to show again.
                                     if (tempString.Equals(currentselected.Path))
                                     {
                                         int index = hotkeys.IndexOf(currentselected);
@@ -635,6 +652,7 @@ namespace LantaVo
                                         hotkeys.RemoveAt(index + 1);
                                         ShowWindow(currentselected.Handle, SW_HIDE);
                                         Console.WriteLine("Hide");
+                                        break;
                                     }
                                 }
                                 catch (Exception)

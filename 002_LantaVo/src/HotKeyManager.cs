@@ -26,7 +26,8 @@ namespace LantaVo
         private static extern int UnregisterHotKey(IntPtr hwnd, int id);
 
         /// <summary>
-        /// Returns the new registration's id; throws when user32 refuses the combination.
+        /// Returns the new registration's id, or 0 when user32 refuses the combination (another
+        /// program holds it); no registration has id 0.
         /// </summary>
         public static int RegisterHotKey(Keys key, KeyModifiers modifiers)
         {
@@ -37,7 +38,7 @@ namespace LantaVo
             int id = Interlocked.Increment(ref lastId);
             if (RegisterHotKey(window.Handle, id, (int)modifiers, (int)key) == 0)
             {
-                throw new InvalidOperationException("The shortcut " + modifiers + "+" + key + " could not be registered.");
+                return 0;
             }
             return id;
         }

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Windows.Controls;
 
@@ -30,8 +32,8 @@ namespace ElroVio
         }
 
         /// <summary>
-        /// Application and Path end up in the comma-separated file unescaped, so a comma in either
-        /// shifts every later field when the file is read back.
+        /// Application and Path are quoted in the comma-separated file when they hold a comma
+        /// (AppsLine).
         /// </summary>
         string _Application;
 
@@ -129,5 +131,25 @@ namespace ElroVio
         Hide_Listed_Running = 6,
         Show_Listed_Running = 7,
         Nothing = 8
+    }
+
+    /// <summary>
+    /// The fields of an apps.txt line, which the editor and the tray both read and write. A field
+    /// that holds a comma is written in double quotes, which a Windows path cannot hold.
+    /// </summary>
+    public static class AppsLine
+    {
+        public static string Quote(string field)
+        {
+            return field != null && field.Contains(",") ? "\"" + field + "\"" : field;
+        }
+
+        /// <summary>
+        /// Splits on the commas outside double quotes and drops the quotes.
+        /// </summary>
+        public static string[] Split(string line)
+        {
+            return Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)").Select(a => a.Trim('"')).ToArray();
+        }
     }
 }

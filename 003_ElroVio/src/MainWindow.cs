@@ -40,11 +40,10 @@ namespace ElroVio
         public MainWindow(string key)
         {
             InitializeComponent();
-            // On a passphrase mismatch this calls Windows Forms Application.Exit, which does not
-            // stop the constructor. Loading and the window still go ahead.
+            // On a passphrase mismatch the process ends here, before loading or showing the window.
             if (!key.Equals(Kys()))
             {
-                System.Windows.Forms.Application.Exit();
+                Environment.Exit(0);
             }
 
             // Replaces the field initializer's collection before DataContext is set, so the
@@ -365,33 +364,35 @@ namespace ElroVio
 
         /// <summary>
         /// Overwrites apps.txt in the working directory. A RichTextBox is used just as a plain-text
-        /// writer. Any I/O error is swallowed.
+        /// writer. An I/O error is shown to the user.
         /// </summary>
         private void Save()
         {
             try
             {
 
-                System.Windows.Forms.RichTextBox rtb1 = new System.Windows.Forms.RichTextBox();
-                foreach (HaHokMgrFld hot in hotkeys)
+                using (System.Windows.Forms.RichTextBox rtb1 = new System.Windows.Forms.RichTextBox())
                 {
+                    foreach (HaHokMgrFld hot in hotkeys)
+                    {
 
-                    rtb1.AppendText(hot.HModi + "," + hot.Hkey + "," + hot.Application + "," + hot.Path + "," + hot.Target.ToString()+","+hot.ProcessName+","+hot.ProcessTitle+","+hot.Handle+","+hot.Id+","+hot.Shows.ToString());
-                    rtb1.AppendText(Environment.NewLine);
+                        rtb1.AppendText(hot.HModi + "," + hot.Hkey + "," + AppsLine.Quote(hot.Application) + "," + AppsLine.Quote(hot.Path) + "," + hot.Target.ToString()+","+AppsLine.Quote(hot.ProcessName)+","+AppsLine.Quote(hot.ProcessTitle)+","+hot.Handle+","+hot.Id+","+hot.Shows.ToString());
+                        rtb1.AppendText(Environment.NewLine);
+                    }
+                    // The last line also ends with a newline, so reading the file back yields an empty
+                    // final line.
+                    rtb1.SaveFile("apps.txt", RichTextBoxStreamType.PlainText);
                 }
-                // The last line also ends with a newline, so reading the file back yields an empty
-                // final line.
-                rtb1.SaveFile("apps.txt", RichTextBoxStreamType.PlainText);
             }
             catch (Exception e)
             {
+                System.Windows.MessageBox.Show(e.Message);
             }
         }
 
         /// <summary>
-        /// Rebuilds the list from apps.txt. A line with fewer than ten fields throws, and the catch
-        /// ends the loop, so lines after it are not loaded. The empty trailing line always does
-        /// this, which only stops the loop after the real entries.
+        /// Rebuilds the list from apps.txt. A line with fewer than ten fields or a bad number
+        /// throws and is skipped, as the empty trailing line is; the lines after it still load.
         /// </summary>
         private void Load()
         {
@@ -400,21 +401,29 @@ namespace ElroVio
                 // Clearing the list leaves the free-key pools untouched, so letters freed
                 // elsewhere stay free.
                 hotkeys.Clear();
-                System.Windows.Forms.RichTextBox rtb1 = new System.Windows.Forms.RichTextBox();
-                rtb1.LoadFile("apps.txt", RichTextBoxStreamType.PlainText);
-                foreach (string a in rtb1.Lines)
+                using (System.Windows.Forms.RichTextBox rtb1 = new System.Windows.Forms.RichTextBox())
                 {
-                    string[] splited = a.Split(',');
-                    Add(splited[1], splited[0], splited[2], splited[3], SToTar(splited[4]), splited[5], splited[6], Convert.ToInt32(splited[7]),Convert.ToInt32(splited[8]),Convert.ToBoolean(splited[9]));
-                    // This repeats the removal Add already made. It has no extra effect, because
-                    // List.Remove just returns false when the letter is gone.
-                    if (splited[0] == "Control")
+                    rtb1.LoadFile("apps.txt", RichTextBoxStreamType.PlainText);
+                    foreach (string a in rtb1.Lines)
                     {
-                        ControlKeys.Remove(splited[1]);
-                    }
-                    else
-                    {
-                        OtherKeys.Remove(splited[1]);
+                        try
+                        {
+                            string[] splited = AppsLine.Split(a);
+                            Add(splited[1], splited[0], splited[2], splited[3], SToTar(splited[4]), splited[5], splited[6], Convert.ToInt32(splited[7]),Convert.ToInt32(splited[8]),Convert.ToBoolean(splited[9]));
+                            // This repeats the removal Add already made. It has no extra effect, because
+                            // List.Remove just returns false when the letter is gone.
+                            if (splited[0] == "Control")
+                            {
+                                ControlKeys.Remove(splited[1]);
+                            }
+                            else
+                            {
+                                OtherKeys.Remove(splited[1]);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                 }
             }
@@ -598,15 +607,20 @@ namespace ElroVio
                 // With nothing selected, indexing throws and the exception is swallowed, so
                 // nothing is deleted.
                 HaHokMgrFld sx = (HaHokMgrFld)lst.SelectedItems[0];
-                // The letter goes back into its pool without a duplicate check. If selection
-                // already re-added it, the pool now holds it twice.
+                // The letter goes back into its pool unless selecting the entry already put it there.
                 if (sx.HModi.ToString()=="Control")
                 {
-                    ControlKeys.Add(sx.Hkey.ToString());
+                    if (!ControlKeys.Contains(sx.Hkey.ToString()))
+                    {
+                        ControlKeys.Add(sx.Hkey.ToString());
+                    }
                 }
                 else
                 {
-                    OtherKeys.Add(sx.Hkey.ToString());
+                    if (!OtherKeys.Contains(sx.Hkey.ToString()))
+                    {
+                        OtherKeys.Add(sx.Hkey.ToString());
+                    }
                 }
                 hotkeys.Remove(sx);
                 Save();
@@ -617,13 +631,19 @@ namespace ElroVio
         }
 
         /// <summary>
-        /// Edits the selected entry in place, with no duplicate-combination check and no
-        /// file-exists check. A null current throws, and the exception is swallowed.
+        /// Edits the selected entry in place, with no file-exists check; a combination that
+        /// another entry holds is refused as in Add. A null current throws, and the exception is
+        /// swallowed.
         /// </summary>
         private void btnupdate_Click(object sender, RoutedEventArgs e)
         {
             try
             {
+                if (hotkeys.Any(a => a != current && a.HModi.ToString().Equals(cmbModifier.Text) && a.Hkey.ToString().Equals(cmbkey.Text)))
+                {
+                    System.Windows.MessageBox.Show("Select Different Key Combination.");
+                    return;
+                }
 
                 HaHokMgrFld updated = this.current;
                 string name = System.IO.Path.GetFileNameWithoutExtension(this.txtapplication.Text);

@@ -15,8 +15,7 @@ namespace ElroVio
         [STAThread]
         static void Main(string[] args)
         {
-            // Any exception from building or showing the window is swallowed, so the process exits
-            // silently.
+            // An exception from building or showing the window is shown before the process exits.
             try
             {
                 if (args.Length > 4)
@@ -30,6 +29,7 @@ namespace ElroVio
             }
             catch (Exception e)
             {
+                System.Windows.Forms.MessageBox.Show(e.Message, "App Hider Editor");
             }
         }
 
