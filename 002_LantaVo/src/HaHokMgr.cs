@@ -514,11 +514,12 @@ namespace LantaVo
         /// </summary>
         public static void Close_All_Running()
         {
+            int self = Process.GetCurrentProcess().Id;
             try
             {
                 foreach (Process a in processlist)
                 {
-                    if (a.MainWindowTitle.Length > 0 && a.MainWindowHandle.ToInt32() > 0 && a.Id != Process.GetCurrentProcess().Id)
+                    if (a.MainWindowTitle.Length > 0 && a.MainWindowHandle.ToInt32() > 0 && a.Id != self)
                     {
                         try
                         {
