@@ -1,6 +1,6 @@
 # Builds App Hider for net48 with the dotnet SDK and runs it under Mono; libUser32.so stands in
 # for Windows' user32 (see README.md).
-OUT = 001_AppHider/bin/Debug/net48
+OUT = AppHider/bin/Debug/net48
 STUB = $(CURDIR)/stubs
 
 .PHONY: build test run
@@ -9,7 +9,7 @@ stubs/libUser32.so: stubs/user32.c
 	gcc -shared -fPIC -O2 -o $@ $< -lX11 -lpthread
 
 build: stubs/libUser32.so
-	dotnet build 001_AppHider/AppHider.csproj
+	dotnet build AppHider/AppHider.csproj
 
 test: stubs/libUser32.so
 	LD_LIBRARY_PATH=$(STUB) xvfb-run -a dotnet test tests
