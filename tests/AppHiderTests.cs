@@ -58,7 +58,7 @@ namespace Tests
             // The items TaskNoti.Display puts in the tray menu.
             DynamicMenu menu = new DynamicMenu();
             menu.AddMenu("Exit", 0);
-            menu.AddSeprater();
+            menu.AddSeparator();
             menu.AddMenu("Open App Hider", 0);
             return menu;
         }

@@ -11,7 +11,7 @@ namespace App_Hider
         public ContextMenuStrip MainMenuStrip = new ContextMenuStrip();
         public DynamicMenu()
         {
-            MainMenuStrip.ItemClicked += new ToolStripItemClickedEventHandler(creditCardSubMenuItem_Click);
+            MainMenuStrip.ItemClicked += new ToolStripItemClickedEventHandler(MainMenuStrip_ItemClicked);
         }
 
         public void AddMenu(string header, int handle)
@@ -22,7 +22,7 @@ namespace App_Hider
             ts.Checked = false;
             MainMenuStrip.Items.Insert(0, ts);
         }
-        public void AddSeprater()
+        public void AddSeparator()
         {
             MainMenuStrip.Items.Insert(0, new ToolStripSeparator());
         }
@@ -38,9 +38,8 @@ namespace App_Hider
             }
 
         }
-        private void Shows()
+        private void OpenEditor()
         {
-            Console.WriteLine("sdsd");
             Process[] processlist = Process.GetProcesses();
             if (!processlist.Any(a => a.ProcessName.ToUpper().Equals("ElroVio".ToUpper())))
             {
@@ -54,7 +53,7 @@ namespace App_Hider
                     System.Diagnostics.Process winproc = new System.Diagnostics.Process();
                     winproc.StartInfo = processStartInfo;
                     winproc.EnableRaisingEvents = true;
-                    winproc.Exited += new EventHandler(Program_Exited);
+                    winproc.Exited += new EventHandler(Editor_Exited);
                     winproc.Start();
                 }
                 catch (Exception e)
@@ -67,11 +66,11 @@ namespace App_Hider
         }
 
 
-        void Program_Exited(object sender, EventArgs e)
+        void Editor_Exited(object sender, EventArgs e)
         {
             Application.Restart();
         }
-        void creditCardSubMenuItem_Click(object sender, ToolStripItemClickedEventArgs e)
+        void MainMenuStrip_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             ToolStripMenuItem selectedItem = e.ClickedItem as ToolStripMenuItem;
             if (selectedItem == null)
@@ -79,7 +78,7 @@ namespace App_Hider
 
             if (selectedItem.Text == "Open App Hider" )
             {
-                    Shows();
+                    OpenEditor();
             }
             else  if (selectedItem.Text.Equals("Exit"))
             {

@@ -72,21 +72,21 @@ namespace App_Hider
     }
     class TaskNoti : IDisposable
     {
-        DynamicMenu dyna;
+        DynamicMenu menu;
         NotifyIcon ni;
 
 
         public void Display()
         {
             ni = new NotifyIcon();
-            dyna = new DynamicMenu();
+            menu = new DynamicMenu();
             ni.Icon = global::App_Hider.Properties.Resources.favicon;
             ni.Text = "App Hider";
             ni.Visible = true;
-            ni.ContextMenuStrip = dyna.MainMenuStrip;
-            dyna.AddMenu("Exit",0);
-            dyna.AddSeprater();
-            dyna.AddMenu("Open App Hider",0);
+            ni.ContextMenuStrip = menu.MainMenuStrip;
+            menu.AddMenu("Exit",0);
+            menu.AddSeparator();
+            menu.AddMenu("Open App Hider",0);
         }
         public void Dispose()
         {
