@@ -12,10 +12,10 @@ namespace App_Hider
         public static void InitTimer()
         {
             maint=new Timer(1000);
-            maint.Elapsed += OnTimedEvent2;
+            maint.Elapsed += OnTimedEvent;
             maint.Enabled = true;
         }
-        private static void OnTimedEvent2(Object source, ElapsedEventArgs e)
+        private static void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
             CheckAndRun();
         }

@@ -43,7 +43,7 @@ namespace LantaVo
             // of true.
             maint = new System.Timers.Timer(1000);
             // Hook up the Elapsed event for the timer. 
-            maint.Elapsed += OnTimedEvent2;
+            maint.Elapsed += OnTimedEvent;
             maint.Enabled = true;
         }
         
@@ -55,9 +55,9 @@ namespace LantaVo
                 // failure is swallowed and leaves the old file in place.
                 using (System.Windows.Forms.RichTextBox richTextBox1 = new System.Windows.Forms.RichTextBox())
                 {
-                    foreach (Applications<apps> apps in Apps)
+                    foreach (Applications<apps> app in Apps)
                     {
-                        richTextBox1.AppendText(apps.apps.Name + "@" + apps.apps.Handle);   
+                        richTextBox1.AppendText(app.apps.Name + "@" + app.apps.Handle);   
                         richTextBox1.AppendText(Environment.NewLine);
                     }
                     // Written to the current working directory, so the file location depends on where
@@ -83,19 +83,19 @@ namespace LantaVo
                     // load.
                     if (richTextBox1.Lines.Length > 0)
                     {
-                        string[] texttt;
-                        foreach (string apps in richTextBox1.Lines)
+                        string[] fields;
+                        foreach (string line in richTextBox1.Lines)
                         {
                             // Splitting on '@' means a name containing '@' loses everything after it,
                             // e.g. "a@b@42" reads name "a", handle "b" and fails.
-                            texttt = apps.Split('@').ToArray();
-                            if (texttt.Length > 1)
+                            fields = line.Split('@');
+                            if (fields.Length > 1)
                             {
-                                if (texttt[0] != ""&&texttt[1] != "" && !Apps.Any(a => a.apps.Name.Equals(texttt[0])))
+                                if (fields[0] != ""&&fields[1] != "" && !Apps.Any(a => a.apps.Name.Equals(fields[0])))
                                 {
                                     // Loaded handles are values from an earlier session, so they may
                                     // no longer refer to the same window.
-                                    Apps.Add(new Applications<apps>(new apps { Name = texttt[0], Handle = Convert.ToInt32(texttt[1]) }, false));
+                                    Apps.Add(new Applications<apps>(new apps { Name = fields[0], Handle = Convert.ToInt32(fields[1]) }, false));
                                 }
                             }
                         }
@@ -108,7 +108,7 @@ namespace LantaVo
             }
         }
 
-        private static void OnTimedEvent2(Object source, ElapsedEventArgs e)
+        private static void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
             // Order per tick: add newly seen programs, drop closed ones, then save, so the file
             // mirrors the list after both steps.
@@ -133,7 +133,7 @@ namespace LantaVo
                         // this tool's own name are excluded, compared in upper case.
                         if (pr.MainWindowTitle.Length > 0 && (pr.MainWindowHandle.ToInt32() > 0 && !pr.ProcessName.ToUpper().Equals("EXPLORER")) && !pr.ProcessName.ToUpper().Equals("MULTO HOTE KEY"))
                         {
-                            ///* If apps is not contains current process -- add* /
+                            // Adds the process when the list does not hold it yet.
                             if (Apps.Any(a => (a.apps.Name.Equals(pr.ProcessName))) == false)
                             {
                                 // The handle is cut to 32 bits to match the int used by the
