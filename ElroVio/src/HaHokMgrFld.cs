@@ -117,7 +117,7 @@ namespace ElroVio
     }
 
     /// <summary>
-    /// Stored in the file by name. SToTar in MainWindow maps names back, and unknown names become
+    /// Stored in the file by name. ToTarget in MainWindow maps names back, and unknown names become
     /// Nothing.
     /// </summary>
     public enum Target

@@ -25,7 +25,7 @@ namespace ElroVio
 
         /// <summary>
         /// Letters still free for Control combinations. Add and Load take a letter out when it is
-        /// used, and Delete puts it back. The set is smaller than OtherKeys, and SToKeysCtr only
+        /// used, and Delete puts it back. The set is smaller than OtherKeys, and ToControlKey only
         /// recognises these letters.
         /// </summary>
         List<string> ControlKeys = new List<string>() { "B", "D", "E", "F", "G", "H", "I", "J", "K", "Q", "R", "T" };
@@ -41,7 +41,7 @@ namespace ElroVio
         {
             InitializeComponent();
             // On a passphrase mismatch the process ends here, before loading or showing the window.
-            if (!key.Equals(Kys()))
+            if (!key.Equals(Passphrase()))
             {
                 Environment.Exit(0);
             }
@@ -65,7 +65,7 @@ namespace ElroVio
         /// surrounding spaces; every other name must match exactly. Anything unrecognised,
         /// including an empty string, becomes Target.Nothing.
         /// </summary>
-        private Target SToTar(string target)
+        private Target ToTarget(string target)
         {
             if (target.Equals("Close_All_Running"))
             {
@@ -127,7 +127,7 @@ namespace ElroVio
         /// Turns a letter into Keys for Alt and Shift entries. Any input that is not A to Y,
         /// including "" or a lowercase letter, falls through to Keys.Z.
         /// </summary>
-        private Keys SToKeysAlt(string key)
+        private Keys ToAltKey(string key)
         {
             if (key.Equals("A"))
             {
@@ -235,7 +235,7 @@ namespace ElroVio
             }
         }
 
-        private string Kys()
+        private string Passphrase()
         {
             return "Vellafen Solution App Hider Editor";
         }
@@ -244,7 +244,7 @@ namespace ElroVio
         /// Turns a letter into Keys for Control entries. Anything outside the listed letters falls
         /// through to Keys.T.
         /// </summary>
-        private Keys SToKeysCtr(string key)
+        private Keys ToControlKey(string key)
         {
             if (key.Equals("B"))
             {
@@ -299,7 +299,7 @@ namespace ElroVio
         /// <summary>
         /// Anything other than "Alt" or "Control", including "", maps to Shift.
         /// </summary>
-        private KeyModifiers SToKeysModi(string modifiers)
+        private KeyModifiers ToModifier(string modifiers)
         {
             if (modifiers.Equals("Alt"))
             {
@@ -326,12 +326,12 @@ namespace ElroVio
             {
                 if (modifier.Equals("Control"))
                 {
-                    hotkeys.Add(new HaHokMgrFld() { HModi = SToKeysModi(modifier), Hkey = SToKeysCtr(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToControlKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
                     ControlKeys.Remove(key);
                 }
                 else
                 {
-                    hotkeys.Add(new HaHokMgrFld() { HModi = SToKeysModi(modifier), Hkey = SToKeysAlt(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToAltKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
                     OtherKeys.Remove(key);
 
                 }
@@ -409,7 +409,7 @@ namespace ElroVio
                         try
                         {
                             string[] splited = AppsLine.Split(a);
-                            Add(splited[1], splited[0], splited[2], splited[3], SToTar(splited[4]), splited[5], splited[6], Convert.ToInt32(splited[7]),Convert.ToInt32(splited[8]),Convert.ToBoolean(splited[9]));
+                            Add(splited[1], splited[0], splited[2], splited[3], ToTarget(splited[4]), splited[5], splited[6], Convert.ToInt32(splited[7]),Convert.ToInt32(splited[8]),Convert.ToBoolean(splited[9]));
                             // This repeats the removal Add already made. It has no extra effect, because
                             // List.Remove just returns false when the letter is gone.
                             if (splited[0] == "Control")
@@ -551,7 +551,7 @@ namespace ElroVio
                                 {
                                     // New entries get empty process fields, Handle and Id 0, and
                                     // Shows true.
-                                    Add(cmbkey.Text, cmbModifier.Text, name, txtapplication.Text, SToTar(cmbAction.Text),"","",0,0,true);
+                                    Add(cmbkey.Text, cmbModifier.Text, name, txtapplication.Text, ToTarget(cmbAction.Text),"","",0,0,true);
                                 }
                                 else
                                 {
@@ -649,15 +649,15 @@ namespace ElroVio
                 string name = System.IO.Path.GetFileNameWithoutExtension(this.txtapplication.Text);
                 current.Application = name;
                 current.Path = txtapplication.Text;
-                current.HModi = SToKeysModi(cmbModifier.Text);
-                current.Target = SToTar(cmbAction.Text);
+                current.HModi = ToModifier(cmbModifier.Text);
+                current.Target = ToTarget(cmbAction.Text);
                 if (cmbModifier.Text.Equals("Control"))
                 {
-                    current.Hkey = SToKeysCtr(cmbkey.Text);
+                    current.Hkey = ToControlKey(cmbkey.Text);
                 }
                 else
                 {
-                    current.Hkey = SToKeysAlt(cmbkey.Text);
+                    current.Hkey = ToAltKey(cmbkey.Text);
                 }
                 // Saving and then reloading rebuilds the list from disk, so the ListView picks up
                 // the edited fields; the entry type raises no change notifications.

@@ -36,7 +36,7 @@ namespace LantaVo
         /// Any unknown text, including "Close", maps to Target.Close, so a corrupted action name
         /// turns into a kill action.
         /// </summary>
-        static Target SToTar(string target)
+        static Target ToTarget(string target)
         {
             if (target.Equals("Close_All_Running"))
             {
@@ -75,7 +75,7 @@ namespace LantaVo
         /// <summary>
         /// Any text other than A to Y, including an empty string, maps to Keys.Z.
         /// </summary>
-        static Keys SToKeysAlt(string key)
+        static Keys ToAltKey(string key)
         {
             if (key.Equals("A"))
             {
@@ -186,7 +186,7 @@ namespace LantaVo
         /// <summary>
         /// Any text outside the Control list maps to Keys.T.
         /// </summary>
-        static Keys SToKeysCtr(string key)
+        static Keys ToControlKey(string key)
         {
             if (key.Equals("B"))
             {
@@ -241,7 +241,7 @@ namespace LantaVo
         /// <summary>
         /// Anything other than "Alt" or "Control" maps to Shift.
         /// </summary>
-        static KeyModifiers SToKeysModi(string modifiers)
+        static KeyModifiers ToModifier(string modifiers)
         {
             if (modifiers.Equals("Alt"))
             {
@@ -267,15 +267,15 @@ namespace LantaVo
             {
                 if (modifier.Equals("Control"))
                 {
-                    id = HotKeyManager.RegisterHotKey(SToKeysCtr(key), SToKeysModi(modifier));
-                    hotkeys.Add(new HaHokMgrFld() { HModi = SToKeysModi(modifier), Hkey = SToKeysCtr(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    id = HotKeyManager.RegisterHotKey(ToControlKey(key), ToModifier(modifier));
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToControlKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
                     // A letter is taken out of the free list only after it registers successfully.
                     ControlKeys.Remove(key);
                 }
                 else
                 {
-                    id = HotKeyManager.RegisterHotKey(SToKeysAlt(key), SToKeysModi(modifier));
-                    hotkeys.Add(new HaHokMgrFld() { HModi = SToKeysModi(modifier), Hkey = SToKeysAlt(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    id = HotKeyManager.RegisterHotKey(ToAltKey(key), ToModifier(modifier));
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToAltKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
                     OtherKeys.Remove(key);
                 }
             }
@@ -416,7 +416,7 @@ namespace LantaVo
                         {
                             textt = AppsLine.Split(apps);
                             //              key, modifier, name, apppath, target,     processname,  processtitel,         handle,                 id,                 shows      
-                            Add(textt[1], textt[0], textt[2], textt[3], SToTar(textt[4]), textt[5], textt[6], Convert.ToInt32(textt[7]), Convert.ToInt32(textt[8]), Convert.ToBoolean(textt[9]));
+                            Add(textt[1], textt[0], textt[2], textt[3], ToTarget(textt[4]), textt[5], textt[6], Convert.ToInt32(textt[7]), Convert.ToInt32(textt[8]), Convert.ToBoolean(textt[9]));
                             // Repeats the free-list removal that Add already did; removing a missing item
                             // has no effect.
                             if (textt[0] == "Control")
