@@ -320,18 +320,18 @@ namespace ElroVio
         /// file. Load also calls this for every line, so the file is rewritten once per line read.
         /// </summary>
         public void Add(string key, string modifier, string name, string apppath, Target target,
-            string processname, string processtitel, int handle, int id, bool shows)
+            string processname, string processtitle, int handle, int id, bool shows)
         {
             try
             {
                 if (modifier.Equals("Control"))
                 {
-                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToControlKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToControlKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitle, Handle = handle, Id = id, Shows = shows });
                     ControlKeys.Remove(key);
                 }
                 else
                 {
-                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToAltKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToAltKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitle, Handle = handle, Id = id, Shows = shows });
                     OtherKeys.Remove(key);
 
                 }
@@ -346,13 +346,13 @@ namespace ElroVio
 
         }
 
-        public void Remove(int processid)
+        public void Remove(int id)
         {
             try
             {
                 // Only the first entry with a matching Id is removed. If none matches, indexing
                 // [0] throws, the exception is swallowed, and the list stays unchanged.
-                hotkeys.Remove(hotkeys.Where(a => a.Id.Equals(processid)).ToList()[0]);
+                hotkeys.Remove(hotkeys.Where(a => a.Id.Equals(id)).ToList()[0]);
 
             }
             catch (Exception e)
@@ -373,10 +373,10 @@ namespace ElroVio
 
                 using (System.Windows.Forms.RichTextBox rtb1 = new System.Windows.Forms.RichTextBox())
                 {
-                    foreach (HaHokMgrFld hot in hotkeys)
+                    foreach (HaHokMgrFld hotkey in hotkeys)
                     {
 
-                        rtb1.AppendText(hot.HModi + "," + hot.Hkey + "," + AppsLine.Quote(hot.Application) + "," + AppsLine.Quote(hot.Path) + "," + hot.Target.ToString()+","+AppsLine.Quote(hot.ProcessName)+","+AppsLine.Quote(hot.ProcessTitle)+","+hot.Handle+","+hot.Id+","+hot.Shows.ToString());
+                        rtb1.AppendText(hotkey.HModi + "," + hotkey.Hkey + "," + AppsLine.Quote(hotkey.Application) + "," + AppsLine.Quote(hotkey.Path) + "," + hotkey.Target.ToString()+","+AppsLine.Quote(hotkey.ProcessName)+","+AppsLine.Quote(hotkey.ProcessTitle)+","+hotkey.Handle+","+hotkey.Id+","+hotkey.Shows.ToString());
                         rtb1.AppendText(Environment.NewLine);
                     }
                     // The last line also ends with a newline, so reading the file back yields an empty
@@ -404,21 +404,21 @@ namespace ElroVio
                 using (System.Windows.Forms.RichTextBox rtb1 = new System.Windows.Forms.RichTextBox())
                 {
                     rtb1.LoadFile("apps.txt", RichTextBoxStreamType.PlainText);
-                    foreach (string a in rtb1.Lines)
+                    foreach (string line in rtb1.Lines)
                     {
                         try
                         {
-                            string[] splited = AppsLine.Split(a);
-                            Add(splited[1], splited[0], splited[2], splited[3], ToTarget(splited[4]), splited[5], splited[6], Convert.ToInt32(splited[7]),Convert.ToInt32(splited[8]),Convert.ToBoolean(splited[9]));
+                            string[] fields = AppsLine.Split(line);
+                            Add(fields[1], fields[0], fields[2], fields[3], ToTarget(fields[4]), fields[5], fields[6], Convert.ToInt32(fields[7]),Convert.ToInt32(fields[8]),Convert.ToBoolean(fields[9]));
                             // This repeats the removal Add already made. It has no extra effect, because
                             // List.Remove just returns false when the letter is gone.
-                            if (splited[0] == "Control")
+                            if (fields[0] == "Control")
                             {
-                                ControlKeys.Remove(splited[1]);
+                                ControlKeys.Remove(fields[1]);
                             }
                             else
                             {
-                                OtherKeys.Remove(splited[1]);
+                                OtherKeys.Remove(fields[1]);
                             }
                         }
                         catch (Exception)
@@ -528,26 +528,26 @@ namespace ElroVio
                             if (cmbAction.Text != "")
                             {
                                 string name = System.IO.Path.GetFileNameWithoutExtension(txtapplication.Text);
-                                bool b = false;
+                                bool taken = false;
                                 try
                                 {
                                     // An entry is a duplicate when both its modifier and its key
                                     // match by name. The single & evaluates both sides, which
                                     // gives the same result for bools.
-                                    HaHokMgrFld[] ch = hotkeys.Where(a => a.HModi.ToString().Equals(cmbModifier.Text) & a.Hkey.ToString().Equals(cmbkey.Text)).ToArray();
-                                    if (ch.Length > 0)
+                                    HaHokMgrFld[] matches = hotkeys.Where(a => a.HModi.ToString().Equals(cmbModifier.Text) & a.Hkey.ToString().Equals(cmbkey.Text)).ToArray();
+                                    if (matches.Length > 0)
                                     {
-                                        b = true;
+                                        taken = true;
                                     }
                                     else
                                     {
-                                        b = false;
+                                        taken = false;
                                     }
                                 }
                                 catch (Exception ex)
                                 {
                                 }
-                                if (!b)
+                                if (!taken)
                                 {
                                     // New entries get empty process fields, Handle and Id 0, and
                                     // Shows true.
@@ -606,23 +606,23 @@ namespace ElroVio
             {
                 // With nothing selected, indexing throws and the exception is swallowed, so
                 // nothing is deleted.
-                HaHokMgrFld sx = (HaHokMgrFld)lst.SelectedItems[0];
+                HaHokMgrFld selected = (HaHokMgrFld)lst.SelectedItems[0];
                 // The letter goes back into its pool unless selecting the entry already put it there.
-                if (sx.HModi.ToString()=="Control")
+                if (selected.HModi.ToString()=="Control")
                 {
-                    if (!ControlKeys.Contains(sx.Hkey.ToString()))
+                    if (!ControlKeys.Contains(selected.Hkey.ToString()))
                     {
-                        ControlKeys.Add(sx.Hkey.ToString());
+                        ControlKeys.Add(selected.Hkey.ToString());
                     }
                 }
                 else
                 {
-                    if (!OtherKeys.Contains(sx.Hkey.ToString()))
+                    if (!OtherKeys.Contains(selected.Hkey.ToString()))
                     {
-                        OtherKeys.Add(sx.Hkey.ToString());
+                        OtherKeys.Add(selected.Hkey.ToString());
                     }
                 }
-                hotkeys.Remove(sx);
+                hotkeys.Remove(selected);
                 Save();
             }
             catch (Exception ex)
@@ -645,7 +645,6 @@ namespace ElroVio
                     return;
                 }
 
-                HaHokMgrFld updated = this.current;
                 string name = System.IO.Path.GetFileNameWithoutExtension(this.txtapplication.Text);
                 current.Application = name;
                 current.Path = txtapplication.Text;

@@ -16,7 +16,7 @@ namespace LantaVo
     public static class HaHokMgr
     {
         static HaHokMgrFld currentselected=null;
-        static string tempString = "";
+        static string moduleFileName = "";
 
         /// <summary>
         /// Letters still free for Control shortcuts; each is removed when a shortcut takes it.
@@ -261,21 +261,21 @@ namespace LantaVo
         /// A combination that user32 refuses gets id 0 and keeps its entry, so the file still holds
         /// it; the file is saved either way.
         /// </summary>
-        public static void Add(string key, string modifier, string name, string apppath, Target target, string processname, string processtitel, int handle, int id, bool shows)
+        public static void Add(string key, string modifier, string name, string apppath, Target target, string processname, string processtitle, int handle, int id, bool shows)
         {
             try
             {
                 if (modifier.Equals("Control"))
                 {
                     id = HotKeyManager.RegisterHotKey(ToControlKey(key), ToModifier(modifier));
-                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToControlKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToControlKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitle, Handle = handle, Id = id, Shows = shows });
                     // A letter is taken out of the free list only after it registers successfully.
                     ControlKeys.Remove(key);
                 }
                 else
                 {
                     id = HotKeyManager.RegisterHotKey(ToAltKey(key), ToModifier(modifier));
-                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToAltKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitel, Handle = handle, Id = id, Shows = shows });
+                    hotkeys.Add(new HaHokMgrFld() { HModi = ToModifier(modifier), Hkey = ToAltKey(key), Application = name, Path = apppath, Target = target, ProcessName = processname, ProcessTitle = processtitle, Handle = handle, Id = id, Shows = shows });
                     OtherKeys.Remove(key);
                 }
             }
@@ -286,14 +286,14 @@ namespace LantaVo
             Save();
         }
 
-        public static void Remove(int processid)
+        public static void Remove(int id)
         {
             try
             {
-                HotKeyManager.UnregisterHotKey(processid);
+                HotKeyManager.UnregisterHotKey(id);
                 // Removes only the first entry with this id and throws, then is silently ignored,
                 // when none matches.
-                hotkeys.Remove(hotkeys.Where(a => a.Id.Equals(processid)).ToList()[0]);
+                hotkeys.Remove(hotkeys.Where(a => a.Id.Equals(id)).ToList()[0]);
             }
             catch (Exception)
             {
@@ -382,11 +382,11 @@ namespace LantaVo
             {
                 using (System.Windows.Forms.RichTextBox richTextBox1 = new System.Windows.Forms.RichTextBox())
                 {
-                    foreach (HaHokMgrFld hafld in hotkeys)
+                    foreach (HaHokMgrFld hotkey in hotkeys)
                     {
                         // Fields are joined with commas; a name, path or title that holds a comma
                         // is quoted, so it reloads as one field.
-                        richTextBox1.AppendText(hafld.HModi + "," + hafld.Hkey + "," + AppsLine.Quote(hafld.Application) + "," + AppsLine.Quote(hafld.Path) + "," + hafld.Target.ToString() + "," + AppsLine.Quote(hafld.ProcessName) + "," + AppsLine.Quote(hafld.ProcessTitle) + "," + hafld.Handle + "," + hafld.Id + "," + hafld.Shows.ToString());
+                        richTextBox1.AppendText(hotkey.HModi + "," + hotkey.Hkey + "," + AppsLine.Quote(hotkey.Application) + "," + AppsLine.Quote(hotkey.Path) + "," + hotkey.Target.ToString() + "," + AppsLine.Quote(hotkey.ProcessName) + "," + AppsLine.Quote(hotkey.ProcessTitle) + "," + hotkey.Handle + "," + hotkey.Id + "," + hotkey.Shows.ToString());
                         richTextBox1.AppendText(Environment.NewLine);
                     }
                     richTextBox1.SaveFile("apps.txt", RichTextBoxStreamType.PlainText);
@@ -407,25 +407,25 @@ namespace LantaVo
                 using (RichTextBox richTextBox1 = new RichTextBox())
                 {
                     richTextBox1.LoadFile("apps.txt", RichTextBoxStreamType.PlainText);
-                    string[] textt;
+                    string[] fields;
                     // A line with fewer than ten fields or a bad number throws and is skipped, as
                     // the trailing empty line is; the lines after it still load.
-                    foreach (string apps in richTextBox1.Lines)
+                    foreach (string line in richTextBox1.Lines)
                     {
                         try
                         {
-                            textt = AppsLine.Split(apps);
-                            //              key, modifier, name, apppath, target,     processname,  processtitel,         handle,                 id,                 shows      
-                            Add(textt[1], textt[0], textt[2], textt[3], ToTarget(textt[4]), textt[5], textt[6], Convert.ToInt32(textt[7]), Convert.ToInt32(textt[8]), Convert.ToBoolean(textt[9]));
+                            fields = AppsLine.Split(line);
+                            //              key, modifier, name, apppath, target,     processname,  processtitle,         handle,                 id,                 shows      
+                            Add(fields[1], fields[0], fields[2], fields[3], ToTarget(fields[4]), fields[5], fields[6], Convert.ToInt32(fields[7]), Convert.ToInt32(fields[8]), Convert.ToBoolean(fields[9]));
                             // Repeats the free-list removal that Add already did; removing a missing item
                             // has no effect.
-                            if (textt[0] == "Control")
+                            if (fields[0] == "Control")
                             {
-                                ControlKeys.Remove(textt[1]);
+                                ControlKeys.Remove(fields[1]);
                             }
                             else
                             {
-                                OtherKeys.Remove(textt[1]);
+                                OtherKeys.Remove(fields[1]);
                             }
                         }
                         catch (Exception)
@@ -443,11 +443,11 @@ namespace LantaVo
         {
             try
             {
-                foreach (HaHokMgrFld hkey in hotkeys)
+                foreach (HaHokMgrFld hotkey in hotkeys)
                 {
                     // Unregisters by the stored Id, which hiding may have replaced with a process
                     // id.
-                    HotKeyManager.UnregisterHotKey(hkey.Id);
+                    HotKeyManager.UnregisterHotKey(hotkey.Id);
                 }
             }
             catch (Exception)
@@ -480,7 +480,7 @@ namespace LantaVo
         /// </summary>
         public static void Close()
         {
-            tempString = "";
+            moduleFileName = "";
             try
             {
                 foreach (Process a in processlist)
@@ -491,8 +491,8 @@ namespace LantaVo
                         {
                             // Reading MainModule can throw for processes the tool may not inspect;
                             // those are skipped one by one.
-                            tempString = a.MainModule.FileName;
-                            if (tempString.Equals(currentselected.Path))
+                            moduleFileName = a.MainModule.FileName;
+                            if (moduleFileName.Equals(currentselected.Path))
                             {
                                 a.Kill();
                             }
@@ -549,7 +549,7 @@ namespace LantaVo
 
         public static void Hide_Listed_Running()
         {
-            tempString = "";
+            moduleFileName = "";
             List<HaHokMgrFld> hidden = new List<HaHokMgrFld>();
             try
             {
@@ -560,22 +560,22 @@ namespace LantaVo
                         try
                         {
                             // A MainModule failure skips only this process, as in the other loops.
-                            tempString = p.MainModule.FileName;
-                            if (hotkeys.Any(a => a.Path.Equals(tempString) && !hidden.Contains(a)))
+                            moduleFileName = p.MainModule.FileName;
+                            if (hotkeys.Any(a => a.Path.Equals(moduleFileName) && !hidden.Contains(a)))
                             {
                                 // Each shortcut with this path keeps one window's handle, so every
                                 // window hidden here can be shown again.
-                                var ee = hotkeys.Where(b => b.Path.Equals(tempString) && !hidden.Contains(b)).ToList()[0];
-                                hidden.Add(ee);
-                                int index = hotkeys.IndexOf(ee);
-                                ee.Handle = p.MainWindowHandle.ToInt32();
-                                ee.Id = p.Id;
-                                ee.Shows = false;
+                                var entry = hotkeys.Where(b => b.Path.Equals(moduleFileName) && !hidden.Contains(b)).ToList()[0];
+                                hidden.Add(entry);
+                                int index = hotkeys.IndexOf(entry);
+                                entry.Handle = p.MainWindowHandle.ToInt32();
+                                entry.Id = p.Id;
+                                entry.Shows = false;
                                 // Inserting the same object and removing the next slot leaves the list
                                 // unchanged; the state lives on the object itself.
-                                hotkeys.Insert(index, ee);
+                                hotkeys.Insert(index, entry);
                                 hotkeys.RemoveAt(index + 1);
-                                ShowWindow(ee.Handle, SW_HIDE);
+                                ShowWindow(entry.Handle, SW_HIDE);
                                 Console.WriteLine("Hide");
                             }
                         }
@@ -640,10 +640,10 @@ namespace LantaVo
                             {
                                 try
                                 {
-                                    tempString = p.MainModule.FileName;
+                                    moduleFileName = p.MainModule.FileName;
                                     // Only the first matching window is hidden, since Handle keeps one
                                     // window for the toggle to show again.
-                                    if (tempString.Equals(currentselected.Path))
+                                    if (moduleFileName.Equals(currentselected.Path))
                                     {
                                         int index = hotkeys.IndexOf(currentselected);
                                         currentselected.Handle = p.MainWindowHandle.ToInt32();
