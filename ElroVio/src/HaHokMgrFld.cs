@@ -139,9 +139,17 @@ namespace ElroVio
     /// </summary>
     public static class AppsLine
     {
-        public static string Quote(string field)
+        private static string Quote(string field)
         {
             return field != null && field.Contains(",") ? "\"" + field + "\"" : field;
+        }
+
+        /// <summary>
+        /// Joins the fields with commas, quoting each one that holds a comma.
+        /// </summary>
+        public static string Join(params object[] fields)
+        {
+            return string.Join(",", fields.Select(a => Quote(Convert.ToString(a))));
         }
 
         /// <summary>

@@ -376,7 +376,7 @@ namespace ElroVio
                     foreach (HaHokMgrFld hotkey in hotkeys)
                     {
 
-                        rtb1.AppendText(hotkey.HModi + "," + hotkey.Hkey + "," + AppsLine.Quote(hotkey.Application) + "," + AppsLine.Quote(hotkey.Path) + "," + hotkey.Target.ToString()+","+AppsLine.Quote(hotkey.ProcessName)+","+AppsLine.Quote(hotkey.ProcessTitle)+","+hotkey.Handle+","+hotkey.Id+","+hotkey.Shows.ToString());
+                        rtb1.AppendText(AppsLine.Join(hotkey.HModi, hotkey.Hkey, hotkey.Application, hotkey.Path, hotkey.Target, hotkey.ProcessName, hotkey.ProcessTitle, hotkey.Handle, hotkey.Id, hotkey.Shows));
                         rtb1.AppendText(Environment.NewLine);
                     }
                     // The last line also ends with a newline, so reading the file back yields an empty

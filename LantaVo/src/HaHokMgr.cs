@@ -384,9 +384,8 @@ namespace LantaVo
                 {
                     foreach (HaHokMgrFld hotkey in hotkeys)
                     {
-                        // Fields are joined with commas; a name, path or title that holds a comma
-                        // is quoted, so it reloads as one field.
-                        richTextBox1.AppendText(hotkey.HModi + "," + hotkey.Hkey + "," + AppsLine.Quote(hotkey.Application) + "," + AppsLine.Quote(hotkey.Path) + "," + hotkey.Target.ToString() + "," + AppsLine.Quote(hotkey.ProcessName) + "," + AppsLine.Quote(hotkey.ProcessTitle) + "," + hotkey.Handle + "," + hotkey.Id + "," + hotkey.Shows.ToString());
+                        // A field that holds a comma is quoted, so it reloads as one field.
+                        richTextBox1.AppendText(AppsLine.Join(hotkey.HModi, hotkey.Hkey, hotkey.Application, hotkey.Path, hotkey.Target, hotkey.ProcessName, hotkey.ProcessTitle, hotkey.Handle, hotkey.Id, hotkey.Shows));
                         richTextBox1.AppendText(Environment.NewLine);
                     }
                     richTextBox1.SaveFile("apps.txt", RichTextBoxStreamType.PlainText);
