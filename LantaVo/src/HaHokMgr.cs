@@ -560,11 +560,11 @@ namespace LantaVo
                         {
                             // A MainModule failure skips only this process, as in the other loops.
                             moduleFileName = p.MainModule.FileName;
-                            if (hotkeys.Any(a => a.Path.Equals(moduleFileName) && !hidden.Contains(a)))
+                            // Each shortcut with this path keeps one window's handle, so every
+                            // window hidden here can be shown again.
+                            var entry = hotkeys.FirstOrDefault(a => a.Path.Equals(moduleFileName) && !hidden.Contains(a));
+                            if (entry != null)
                             {
-                                // Each shortcut with this path keeps one window's handle, so every
-                                // window hidden here can be shown again.
-                                var entry = hotkeys.Where(b => b.Path.Equals(moduleFileName) && !hidden.Contains(b)).ToList()[0];
                                 hidden.Add(entry);
                                 int index = hotkeys.IndexOf(entry);
                                 entry.Handle = p.MainWindowHandle.ToInt32();
